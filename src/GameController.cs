@@ -258,8 +258,8 @@ public class GameController : MonoBehaviour
 		{
 			return;
 		}
-		// Also refused unless the instructions panel is in the StationaryIn state.
-		if(movements_.instructionsPanelMovement_.moveState_ != Movement.MoveState.StationaryIn)
+		// Also refused while the instructions panel is moving (its state is not None).
+		if(movements_.instructionsPanelMovement_.moveState_ != Movement.MoveState.None)
 		{
 			return;
 		}
@@ -444,7 +444,7 @@ public class GameController : MonoBehaviour
 				}
 				else if(Input.GetKeyUp(KeyCode.F5))
 				{
-					if(movements_.instructionsPanelMovement_.moveState_ == Movement.MoveState.StationaryIn)
+					if(movements_.instructionsPanelMovement_.moveState_ == Movement.MoveState.None)
 					{
 						ShowInstructions();
 					}
@@ -603,12 +603,12 @@ public class GameController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Toggles the panel only when its state is StationaryIn. The instructions button sprite swaps
+	/// Toggles the panel only when it is not moving (state None). The instructions button sprite swaps
 	/// to its pressed look while the panel is open.
 	/// </summary>
 	void ShowInstructions()
 	{
-		if(movements_.instructionsPanelMovement_.moveState_ != Movement.MoveState.StationaryIn)
+		if(movements_.instructionsPanelMovement_.moveState_ != Movement.MoveState.None)
 		{
 			return;	
 		}

@@ -357,9 +357,9 @@ public class MenuController : MonoBehaviour
 		{
 			StoreInventory.BuyItem(ExampleLocalStoreInfo.VirtualCurrencyPacks[0].ItemId);
 
-			// Only Ready moves to Purchasing; any other purchase state is left as it is. A store
+			// Only None moves to Purchasing; any other purchase state is left as it is. A store
 			// exception is logged and not rethrown.
-			if (controllers_.creditsController_.purchaseState_ == CreditsController.PurchaseState.Ready)
+			if (controllers_.creditsController_.purchaseState_ == CreditsController.PurchaseState.None)
 			{
 				controllers_.creditsController_.purchaseState_ = CreditsController.PurchaseState.Purchasing;
 			}
