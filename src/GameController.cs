@@ -585,20 +585,20 @@ public class GameController : MonoBehaviour
 		
 		for(int i=0; i<numImposters_; i++)
 		{
-			if(i >= playerIndices.Count) {break;}
+			if(playerIndices.Count == 0) {break;}
 			
-			playerGroupList_[playerIndices[i]].role_ = "Imposter!";
+			playerGroupList_[playerIndices[0]].role_ = "Imposter!";
 			
-			playerIndices.Remove(playerIndices[i]);
+			playerIndices.Remove(playerIndices[0]);
 		}
 		
 		for(int i=0; i<numFools_; i++)
 		{
-			if(i >= playerIndices.Count) {break;}
+			if(playerIndices.Count == 0) {break;}
 			
-			playerGroupList_[playerIndices[i]].role_ = "Fool";
+			playerGroupList_[playerIndices[0]].role_ = "Fool";
 			
-			playerIndices.Remove(playerIndices[i]);
+			playerIndices.Remove(playerIndices[0]);
 		}
 	}
 	

@@ -1,25 +1,184 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using UnityEngine;
 using Xunit;
 
-public class GameTests {
+/// <summary>Drives the example's scene and frame loop as a player would. One class: the engine stand-in is global.</summary>
+public class GameTests : IDisposable {
+	readonly TextWriter stdout_ = Console.Out;
+	readonly StringWriter console_ = new StringWriter();
+	readonly Program game_;
+
+	public GameTests() {
+		Console.SetOut(console_);
+		game_ = new Program();
+	}
+
+	public void Dispose() {
+		Console.SetOut(stdout_);
+	}
+
+	Scene Scene { get { return game_.scene; } }
+	MainController.GameState State { get { return Scene.main.gameState_; } }
+
+	void Run(params string[] lines) {
+		foreach(string line in lines) game_.Run(line);
+	}
+
+	static bool InView(string name) {
+		GameObject go = GameObject.Find(name);
+		return go != null && Program.InView(go.transform);
+	}
+
+	static string Text(string name) { return GameObject.Find(name).GetComponent<TextMesh>().text; }
+
+	static bool Shown(string name) { return GameObject.Find(name).GetComponent<Renderer>().enabled; }
+
+	/// <summary>The texts of the player slots on the screen.</summary>
+	string[] Slots() {
+		return Scene.game.playerGroupList_.Where(p => p.gameObject_.activeInHierarchy && Program.InView(p.gameObject_.transform))
+			.Select(p => p.text_.text).ToArray();
+	}
+
+	static string[] PlayerLabels(int count) { return Enumerable.Range(1, count).Select(i => "Player " + i).ToArray(); }
+
+	GameController.PlayerGroup[] Players() { return Scene.game.playerGroupList_.Take(Scene.game.numPlayers_).ToArray(); }
+
+	[Fact]
+	public void LaunchShowsTitleAndMenuWithTheCountLimits() {
+		Assert.True(InView("Title") && InView("MenuStart"));
+		Assert.False(InView("InstructionsBack") || InView("CreditsBack") || InView("GameBack") || InView("ScoreBack"));
+		Assert.Equal("No. of Players:\n(3 - 15 players)", Text("PlayersLabel"));
+		Assert.Equal("No. of Imposters:\n(Max. 5)", Text("ImpostersLabel"));
+		Assert.Equal("No. of Fools:\n(Max. 5)", Text("FoolsLabel"));
+	}
+
+	[Fact]
+	public void CountsTakeOnlyEntriesWithinTheRules() {
+		Run("tap PlayersBox");
+		Assert.True(Scene.menu.buttons_.numberPlayersTextboxCollider_.transform.Find("GUI_TextBoxHighlight").GetComponent<Renderer>().enabled);
+		Run("type 16", "tap PlayersBox", "type many");
+		Assert.Equal("6", Text("PlayersCount"));
+		Run("tap PlayersBox", "type 10", "tap ImpostersBox", "type 10", "tap ImpostersBox", "type 9", "tap FoolsBox", "type 2");
+		Assert.Equal(new[] { "10", "9", "1" }, new[] { Text("PlayersCount"), Text("ImpostersCount"), Text("FoolsCount") });
+		Assert.Equal("No. of Imposters:\n(Max. 9)", Text("ImpostersLabel"));
+		Assert.Equal("No. of Fools:\n(Max. 1)", Text("FoolsLabel"));
+	}
+
+	[Fact]
+	public void StartRefusesABadSetUpAndOpensOneSlotAPlayer() {
+		Run("tap ImpostersBox", "type 5", "tap PlayersBox", "type 3", "tap MenuStart", "wait 1");
+		Assert.Equal(MainController.GameState.Menu, State);
+		Run("tap PlayersBox", "type 7", "tap MenuStart", "wait 1");
+		Assert.Equal(MainController.GameState.InputtingPlayerNames, State);
+		Assert.Equal(PlayerLabels(7), Slots());
+		Run("tap GameBack", "wait 1", "key F2", "wait 1");
+		Assert.Equal(PlayerLabels(8), Slots());
+	}
+
+	[Fact]
+	public void NamesTakeOneToTenCharactersButNotABlank() {
+		Run("key F2", "wait 1", "tap GUI_PlayerName0");
+		Assert.True(Scene.game.playerGroupList_[0].highlight_.enabled);
+		Run("type Ann", "tap GUI_PlayerName1", "type Bartholomew", "tap GUI_PlayerName2", "type  ");
+		Assert.Equal(new[] { "Ann", "Player 2", "Player 3" }, Slots().Take(3));
+	}
+
+	[Fact]
+	public void PlayDealsEveryRoleAskedForAndWordsOfOneRow() {
+		Run("tap PlayersBox", "type 9", "tap ImpostersBox", "type 6", "tap MenuStart", "wait 1", "tap GameStart", "wait 1");
+		Assert.Equal(MainController.GameState.Playing, State);
+		Assert.Equal("Round 1", Text("GUI_RoundNumber"));
+		GameController.PlayerGroup[] players = Players();
+		string[] civilian = players.Where(p => p.role_ == "Civilian").Select(p => p.word_).Distinct().ToArray();
+		string[] imposter = players.Where(p => p.role_ == "Imposter!").Select(p => p.word_).Distinct().ToArray();
+		Assert.Equal(new[] { 2, 6, 1 }, new[] { "Civilian", "Imposter!", "Fool" }.Select(r => players.Count(p => p.role_ == r)));
+		Assert.Single(civilian);
+		Assert.Single(imposter);
+		Assert.NotEqual(civilian[0], imposter[0]);
+		Assert.Contains(XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Resources", "data.xml")).Descendants("row"),
+			row => row.Attribute("content").Value.Split(" ^ ").Intersect(new[] { civilian[0], imposter[0] }).Count() == 2);
+		Assert.All(players.Where(p => p.role_ == "Fool"), p => Assert.Equal(" ", p.word_));
+		Assert.NotEqual("Fool", Assert.Single(players, p => p.starterMarker_.enabled).role_);
+	}
+
+	[Fact]
+	public void ATapShowsTheWordAndAHoldTheRole() {
+		Run("key F2", "wait 1", "key F4", "wait 1", "tap GUI_PlayerName0");
+		GameController.PlayerGroup player = Scene.game.playerGroupList_[0];
+		Assert.Equal(player.word_, player.text_.text);
+		Run("tap GUI_PlayerName0");
+		Assert.Equal("Player 1", player.text_.text);
+		Run("hold GUI_PlayerName0 1");
+		Assert.Equal(player.role_, player.text_.text);
+		Run("tap GUI_PlayerName0");
+		Assert.Equal("Player 1", player.text_.text);
+	}
+
+	[Fact]
+	public void NextRoundDealsAgain() {
+		Run("key F2", "wait 1", "key F4", "wait 1", "tap GUI_PlayerName0", "tap NextRound");
+		Assert.Equal("Round 2", Text("GUI_RoundNumber"));
+		Assert.Equal("Player 1", Scene.game.playerGroupList_[0].text_.text);
+		Run("key F4");
+		Assert.Equal("Round 3", Text("GUI_RoundNumber"));
+		Assert.Equal(new[] { 6, 1, 1 }, new[] { "Civilian", "Imposter!", "Fool" }.Select(r => Players().Count(p => p.role_ == r)));
+	}
+
+	[Fact]
+	public void InGameInstructionsHoldTheRoundAndTheBackButtonUntilClosed() {
+		Run("key F2", "wait 1", "key F4", "wait 1", "tap GameInstructions", "wait 1");
+		Assert.True(InView("GameInstructionsPanel"));
+		Assert.False(Shown("GameInstructions"));
+		Assert.True(Shown("GUI_Pressed"));
+		Assert.Equal(" ", Text("Hint"));
+		Run("tap NextRound", "tap GameBack", "key F4", "key F3", "wait 1");
+		Assert.Equal("Round 1", Text("GUI_RoundNumber"));
+		Assert.Equal(MainController.GameState.Playing, State);
+		Run("key F5", "wait 1");
+		Assert.False(InView("GameInstructionsPanel"));
+		Assert.True(Shown("GameInstructions"));
+		Assert.StartsWith("Marked player", Text("Hint"));
+	}
+
+	[Fact]
+	public void BackButtonsKeysAndEscapeLeadToTheMenuWhereEscapeQuits() {
+		foreach(string[] trip in new[] {
+			new[] { "tap MenuInstructions", "tap InstructionsBack" },
+			new[] { "key F1", "key Escape" },
+			new[] { "tap MenuCredits", "tap CreditsBack" },
+			new[] { "key F4", "key F1" },
+			new[] { "key F4", "key Escape" },
+			new[] { "key F2", "tap GameBack" },
+			new[] { "key F2", "key F3" },
+			new[] { "key F2", "key F4", "key F3" },
+			new[] { "key F2", "key F4", "key Escape" },
+			new[] { "key F2", "key F4", "call Menu GoToScoring", "key F1" },
+			new[] { "key F2", "key F4", "call Menu GoToScoring", "key Escape" },
+		}) {
+			foreach(string line in trip) Run(line, "wait 1");
+			Assert.True(State == MainController.GameState.Menu && InView("MenuStart") && InView("Title"), string.Join(", ", trip));
+		}
+		Assert.False(Application.hasQuit);
+		Run("key Escape");
+		Assert.True(Application.hasQuit);
+	}
+
+	[Fact]
+	public void InstructionsOpenFromTheMenu() {
+		Run("tap MenuInstructions", "wait 1");
+		Assert.Equal(MainController.GameState.Instructions, State);
+		Assert.True(InView("InstructionsBack"));
+		Assert.False(InView("MenuStart") || InView("Title"));
+	}
+
 	[Fact]
 	public void LetterBoxesBarATallScreenTopAndBottomOnly() {
-		GameObject bars = new GameObject("Bars", typeof(AspectRatioLetterBoxes));
-		try {
-			Screen.width = 1080;
-			Screen.height = 1920;
-			GUI.drawnRects.Clear();
-			bars.SendMessage("OnGUI");
-			Assert.Equal(new[] { new Rect(0, 0, 1080, 623), new Rect(0, 1297, 1080, 623) }, GUI.drawnRects);
-
-			Screen.width = 2560;
-			Screen.height = 1600;
-			GUI.drawnRects.Clear();
-			bars.SendMessage("OnGUI");
-			Assert.Equal(new float[] { 0, 0 }, GUI.drawnRects.Select(r => r.width * r.height));
-		} finally {
-			GameObject.sceneRoots.Remove(bars);
-		}
+		Run("screen 1080 1920");
+		Assert.Equal(new[] { new Rect(0, 0, 1080, 623), new Rect(0, 1297, 1080, 623) }, GUI.drawnRects);
+		Run("screen 2560 1600");
+		Assert.Equal(new float[] { 0, 0 }, GUI.drawnRects.Select(r => r.width * r.height));
 	}
 }
