@@ -61,5 +61,11 @@ public class CountDownController : MonoBehaviour {
 	}
 
 	void AccelerometerCheck() {
+		// Lying flat the device reads gravity along z, (0, 0, -1); held upright the screen stands and
+		// z is near 0. The count starts from that moment.
+		if(Input.acceleration.z > -0.5f && Input.acceleration.z < 0.5f) {
+			upright_ = true;
+			startTime_ = Time.time;
+		}
 	}
 }

@@ -264,6 +264,10 @@ public class MenuController : MonoBehaviour
 						{
 							ShowAdBuddizAd();
 						}
+						else if (hit.collider == buttons_.replayCollider_)
+						{
+							GoToGame (int.Parse(numPlayersTextGui_.text), int.Parse(numImpostersTextGui_.text), int.Parse(numFoolsTextGui_.text));
+						}
 					}
 
 				}

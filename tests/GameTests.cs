@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Soomla.Example;
 using UnityEngine;
 using Xunit;
 
@@ -9,7 +10,7 @@ using Xunit;
 public class GameTests : IDisposable {
 	readonly TextWriter stdout_ = Console.Out;
 	readonly StringWriter console_ = new StringWriter();
-	readonly Program game_;
+	Program game_;
 
 	public GameTests() {
 		Console.SetOut(console_);
@@ -18,6 +19,7 @@ public class GameTests : IDisposable {
 
 	public void Dispose() {
 		Console.SetOut(stdout_);
+		ExampleLocalStoreInfo.CurrencyBalance = 0;
 	}
 
 	Scene Scene { get { return game_.scene; } }
@@ -26,6 +28,10 @@ public class GameTests : IDisposable {
 	void Run(params string[] lines) {
 		foreach(string line in lines) game_.Run(line);
 	}
+
+	string[] Output() { return console_.ToString().Split(Environment.NewLine); }
+
+	int Lines(string line) { return Output().Count(l => l == line); }
 
 	static bool InView(string name) {
 		GameObject go = GameObject.Find(name);
@@ -180,5 +186,73 @@ public class GameTests : IDisposable {
 		Assert.Equal(new[] { new Rect(0, 0, 1080, 623), new Rect(0, 1297, 1080, 623) }, GUI.drawnRects);
 		Run("screen 2560 1600");
 		Assert.Equal(new float[] { 0, 0 }, GUI.drawnRects.Select(r => r.width * r.height));
+	}
+
+	[Fact]
+	public void BuyingAsksTheStoreWhichAnswersUnpaidUntilABalanceIsSet() {
+		Run("tap MenuCredits", "wait 1", "tap Buy", "key F2");
+		Assert.Equal(1, Lines("store: billing service started"));
+		Assert.Equal(2, Lines("store: the purchase of full_version did not go through (unpaid)"));
+		Assert.True(InView("Buy") && Shown("Buy") && !Shown("ThankYou"));
+		Scene.main.demoVersion_ = true;
+		ExampleLocalStoreInfo.CurrencyBalance = 1;
+		Run("wait 1");
+		Assert.True(Shown("Buy") && !Shown("ThankYou"));
+		Scene.main.demoVersion_ = false;
+		Run("wait 1", "tap Buy", "key F1");
+		Assert.False(Shown("Buy"));
+		Assert.True(Shown("ThankYou") && Shown("FullVersionTitle"));
+		Assert.Contains("ads: disabled", Output());
+		Assert.Equal(1, Lines("[sound] purchaseSound_"));
+		Assert.Equal(2, Lines("[sound] buttonClickSound_"));
+		Assert.Equal(1, Lines("store: billing service stopped"));
+	}
+
+	[Fact]
+	public void BannersAreSetUpOnlyWhileUnpaidAndTryAppShowsAnAd() {
+		const string horizontal = "ads: banner HORIZONTAL BANNER LEFT BOTTOM";
+		const string vertical = "ads: banner VERTICAL SMART_BANNER BOTTOM CENTER_HORIZONTAL";
+		string[] play = { "key F2", "key F4", "call Menu GoToScoring", "wait 3", "tap TryApp", "tap ScoreBack", "wait 2",
+			"key F2", "key F4", "call Menu GoToScoring", "wait 3", "tap Replay", "call CountDown GoToCountDown", "tilt 0 -1 0", "wait 3" };
+		Run(play);
+		string[] ads = Output().Where(l => l.StartsWith("ads: ")).ToArray();
+		Assert.Equal(new[] { "ads: AdBuddiz Android key set", "ads: AdBuddiz iOS key set", "ads: AdBuddiz ads cached",
+			horizontal, "ads: AdBuddiz ad shown", "ads: disabled", vertical, horizontal, vertical }, ads.Take(9));
+		Assert.NotEmpty(ads.Skip(9));
+		Assert.All(ads.Skip(9), l => Assert.Equal(vertical, l));
+
+		ExampleLocalStoreInfo.CurrencyBalance = 1;
+		game_ = new Program();
+		console_.GetStringBuilder().Clear();
+		Run(play);
+		Assert.DoesNotContain(Output(), l => l.StartsWith("ads: banner"));
+		Assert.Equal(1, Lines("ads: AdBuddiz ad shown"));
+	}
+
+	[Fact]
+	public void ScoringBringsInItsButtonsThenReplaysWithTheMenuCountsOrGoesBack() {
+		Run("tap PlayersBox", "type 4", "key F2", "wait 1", "key F4", "wait 1", "call Menu GoToScoring", "wait 1");
+		Assert.Equal(MainController.GameState.Scoring, State);
+		Assert.False(InView("GameBack") || InView("Replay"));
+		Run("wait 3");
+		Assert.True(InView("ScoreBack") && InView("Replay") && InView("TryApp"));
+		Run("tap Replay", "wait 1");
+		Assert.Equal(MainController.GameState.InputtingPlayerNames, State);
+		Assert.Equal(PlayerLabels(4), Slots());
+		Run("key F4", "wait 1", "call Menu GoToScoring", "wait 4", "tap ScoreBack", "wait 1");
+		Assert.True(State == MainController.GameState.Menu && InView("MenuStart"));
+	}
+
+	[Fact]
+	public void CountdownWaitsForTheDeviceUprightThenCountsFiveToOne() {
+		Run("call CountDown GoToCountDown", "wait 1");
+		Assert.Equal("Hold upright above head to begin.", Text("CountDownInstructions"));
+		Assert.Equal("", Text("CountDownTime"));
+		Run("tilt 0 -1 0");
+		Assert.Equal(new[] { "5", "4", "3", "2", "1", "Start!" }, Enumerable.Range(0, 6).Select(i => {
+			Run("wait 1");
+			return Text("CountDownTime");
+		}));
+		Assert.Equal(6, Lines("[sound] timerSound_"));
 	}
 }
