@@ -24,7 +24,7 @@ namespace UnityEngine {
 		public static T[] FindObjectsOfType<T>() {
 			List<T> found = new List<T>();
 			foreach(GameObject root in GameObject.sceneRoots.ToArray()) {
-				root.Collect(found, true);
+				root.Collect(found);
 			}
 			return found.ToArray();
 		}
@@ -77,11 +77,12 @@ namespace UnityEngine {
 			}
 		}
 
-		internal void Collect<T>(List<T> found, bool activeOnly) {
-			if(activeOnly && !active_) return;
+		/// <summary>Adds the components of type T of this object and all below it, while active.</summary>
+		internal void Collect<T>(List<T> found) {
+			if(!active_) return;
 			found.AddRange(components_.OfType<T>());
 			foreach(Transform child in transform.children_.ToArray()) {
-				child.gameObject.Collect(found, activeOnly);
+				child.gameObject.Collect(found);
 			}
 		}
 
@@ -111,10 +112,10 @@ namespace UnityEngine {
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 
-		/// <summary>The components of type T on this object and all below it, inactive ones too.</summary>
+		/// <summary>The components of type T on this object and all active ones below it.</summary>
 		public T[] GetComponentsInChildren<T>() {
 			List<T> found = new List<T>();
-			gameObject.Collect(found, false);
+			gameObject.Collect(found);
 			return found.ToArray();
 		}
 
