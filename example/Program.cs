@@ -81,7 +81,7 @@ public class Program {
 		}
 	}
 
-	/// <summary>Whether a point of the world is on the screen.</summary>
+	/// <summary>Whether the object's position is on the screen.</summary>
 	public static bool InView(Transform t) {
 		Vector3 p = Camera.main.WorldToScreenPoint(t.position);
 		return p.x >= 0 && p.x < Screen.width && p.y >= 0 && p.y < Screen.height;
