@@ -44,8 +44,7 @@ public class GameTests : IDisposable {
 
 	/// <summary>The texts of the player slots on the screen.</summary>
 	string[] Slots() {
-		return Scene.game.playerGroupList_.Where(p => p.gameObject_.activeInHierarchy && Program.InView(p.gameObject_.transform))
-			.Select(p => p.text_.text).ToArray();
+		return Scene.game.playerGroupList_.Where(p => InView(p.gameObject_.name)).Select(p => p.text_.text).ToArray();
 	}
 
 	static string[] PlayerLabels(int count) { return Enumerable.Range(1, count).Select(i => "Player " + i).ToArray(); }

@@ -47,7 +47,6 @@ namespace UnityEngine {
 		}
 
 		public Transform transform { get { return (Transform)components_[0]; } }
-		public bool activeInHierarchy { get { return active_ && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
 		public void SetActive(bool value) { active_ = value; }
 
@@ -141,9 +140,6 @@ namespace UnityEngine {
 				position = p;
 			}
 		}
-
-		public int childCount { get { return children_.Count; } }
-		public Transform GetChild(int index) { return children_[index]; }
 
 		/// <summary>A direct child by name, inactive ones too.</summary>
 		public Transform Find(string name) { return children_.FirstOrDefault(c => c.name == name); }
