@@ -667,15 +667,15 @@ public class GameController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Swaps from the end of the list downward with random positions, then does one more random
-	/// swap with slot 0. Lists of 0 or 1 items are left unchanged.
+	/// Swaps from the end of the list downward, each with a random position at or below it, then
+	/// does one more random swap with slot 0. Lists of 0 or 1 items are left unchanged.
 	/// </summary>
 	void ShuffleIntList(List<int> intList)
 	{
 		int n = intList.Count;
 	   while (n > 1) {  
 			
-			int index = UnityEngine.Random.Range(0, intList.Count);
+			int index = UnityEngine.Random.Range(0, n);
 			
 	       	n--;  
 	       	int temp = intList[index];  

@@ -93,13 +93,13 @@ public class GameTests : IDisposable {
 
 	[Fact]
 	public void PlayDealsEveryRoleAskedForAndWordsOfOneRow() {
-		Run("tap PlayersBox", "type 9", "tap ImpostersBox", "type 6", "tap MenuStart", "wait 1", "tap GameStart", "wait 1");
+		Run("tap PlayersBox", "type 15", "tap ImpostersBox", "type 9", "tap FoolsBox", "type 5", "tap MenuStart", "wait 1", "tap GameStart", "wait 1");
 		Assert.Equal(MainController.GameState.Playing, State);
 		Assert.Equal("Round 1", Text("GUI_RoundNumber"));
 		GameController.PlayerGroup[] players = Players();
 		string[] civilian = players.Where(p => p.role_ == "Civilian").Select(p => p.word_).Distinct().ToArray();
 		string[] imposter = players.Where(p => p.role_ == "Imposter!").Select(p => p.word_).Distinct().ToArray();
-		Assert.Equal(new[] { 2, 6, 1 }, new[] { "Civilian", "Imposter!", "Fool" }.Select(r => players.Count(p => p.role_ == r)));
+		Assert.Equal(new[] { 1, 9, 5 }, new[] { "Civilian", "Imposter!", "Fool" }.Select(r => players.Count(p => p.role_ == r)));
 		Assert.Single(civilian);
 		Assert.Single(imposter);
 		Assert.NotEqual(civilian[0], imposter[0]);
