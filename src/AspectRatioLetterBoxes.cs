@@ -23,7 +23,7 @@ public class AspectRatioLetterBoxes : MonoBehaviour {
 		// Design aspect is height over width: 1600 / 2560 = 0.625.
 		float native_aspect = native_height / native_width;
 		//Calculate aspect ratio for the device's screen
-		float screen_aspect = (float)Screen.height / (float)Screen.width;
+		float screen_aspect = (float)Screen.height / Screen.width;
 		
 		//Find the height / width constraint, it is different depending on the scale
 		float width_constraint = Screen.width / native_width;
